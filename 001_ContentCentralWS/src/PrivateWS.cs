@@ -586,10 +586,23 @@ public class PrivateWS : System.Web.Services.Protocols.SoapHttpClientProtocol {
         }
     }
     
+    [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.3dcontentcentral.com/Content/LogCCUsage", RequestNamespace="http://www.3dcontentcentral.com/Content", ResponseNamespace="http://www.3dcontentcentral.com/Content", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+    public bool LogCCUsage(string sessionId, string ccuser) {
+        object[] results = this.Invoke("LogCCUsage", new object[] {
+                    sessionId,
+                    ccuser});
+        return ((bool)(results[0]));
+    }
+    
     public System.IAsyncResult BeginLogCCUsage(string sessionId, string ccuser, System.AsyncCallback callback, object asyncState) {
         return this.BeginInvoke("LogCCUsage", new object[] {
                     sessionId,
                     ccuser}, callback, asyncState);
+    }
+    
+    public bool EndLogCCUsage(System.IAsyncResult asyncResult) {
+        object[] results = this.EndInvoke(asyncResult);
+        return ((bool)(results[0]));
     }
     
     public void LogCCUsageAsync(string sessionId, string ccuser, object userState) {
@@ -654,6 +667,17 @@ public class PrivateWS : System.Web.Services.Protocols.SoapHttpClientProtocol {
         }
     }
     
+    [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.3dcontentcentral.com/Content/UserConfirmation", RequestNamespace="http://www.3dcontentcentral.com/Content", ResponseNamespace="http://www.3dcontentcentral.com/Content", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+    public bool UserConfirmation(string username, bool set, bool confirm, string sourceproduct, string sourcecatalog) {
+        object[] results = this.Invoke("UserConfirmation", new object[] {
+                    username,
+                    set,
+                    confirm,
+                    sourceproduct,
+                    sourcecatalog});
+        return ((bool)(results[0]));
+    }
+    
     public System.IAsyncResult BeginUserConfirmation(string username, bool set, bool confirm, string sourceproduct, string sourcecatalog, System.AsyncCallback callback, object asyncState) {
         return this.BeginInvoke("UserConfirmation", new object[] {
                     username,
@@ -661,6 +685,11 @@ public class PrivateWS : System.Web.Services.Protocols.SoapHttpClientProtocol {
                     confirm,
                     sourceproduct,
                     sourcecatalog}, callback, asyncState);
+    }
+    
+    public bool EndUserConfirmation(System.IAsyncResult asyncResult) {
+        object[] results = this.EndInvoke(asyncResult);
+        return ((bool)(results[0]));
     }
     
     public void UserConfirmationAsync(string username, bool set, bool confirm, string sourceproduct, string sourcecatalog, object userState) {
@@ -731,12 +760,27 @@ public class PrivateWS : System.Web.Services.Protocols.SoapHttpClientProtocol {
         }
     }
     
+    [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.3dcontentcentral.com/Content/UserEmailChange", RequestNamespace="http://www.3dcontentcentral.com/Content", ResponseNamespace="http://www.3dcontentcentral.com/Content", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+    public bool UserEmailChange(string emailold, string emailnew, string sourceproduct, string sourcecatalog) {
+        object[] results = this.Invoke("UserEmailChange", new object[] {
+                    emailold,
+                    emailnew,
+                    sourceproduct,
+                    sourcecatalog});
+        return ((bool)(results[0]));
+    }
+    
     public System.IAsyncResult BeginUserEmailChange(string emailold, string emailnew, string sourceproduct, string sourcecatalog, System.AsyncCallback callback, object asyncState) {
         return this.BeginInvoke("UserEmailChange", new object[] {
                     emailold,
                     emailnew,
                     sourceproduct,
                     sourcecatalog}, callback, asyncState);
+    }
+    
+    public bool EndUserEmailChange(System.IAsyncResult asyncResult) {
+        object[] results = this.EndInvoke(asyncResult);
+        return ((bool)(results[0]));
     }
     
     public void UserEmailChangeAsync(string emailold, string emailnew, string sourceproduct, string sourcecatalog, object userState) {
@@ -872,6 +916,20 @@ public class PrivateWS : System.Web.Services.Protocols.SoapHttpClientProtocol {
         }
     }
     
+    [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.3dcontentcentral.com/Content/UserSendPasswdReminder", RequestNamespace="http://www.3dcontentcentral.com/Content", ResponseNamespace="http://www.3dcontentcentral.com/Content", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+    public bool UserSendPasswdReminder(string username, string sourceproduct, string sourcecatalog, string sender, string display, string subject, string body1, string body2) {
+        object[] results = this.Invoke("UserSendPasswdReminder", new object[] {
+                    username,
+                    sourceproduct,
+                    sourcecatalog,
+                    sender,
+                    display,
+                    subject,
+                    body1,
+                    body2});
+        return ((bool)(results[0]));
+    }
+    
     public System.IAsyncResult BeginUserSendPasswdReminder(string username, string sourceproduct, string sourcecatalog, string sender, string display, string subject, string body1, string body2, System.AsyncCallback callback, object asyncState) {
         return this.BeginInvoke("UserSendPasswdReminder", new object[] {
                     username,
@@ -882,6 +940,11 @@ public class PrivateWS : System.Web.Services.Protocols.SoapHttpClientProtocol {
                     subject,
                     body1,
                     body2}, callback, asyncState);
+    }
+    
+    public bool EndUserSendPasswdReminder(System.IAsyncResult asyncResult) {
+        object[] results = this.EndInvoke(asyncResult);
+        return ((bool)(results[0]));
     }
     
     public void UserSendPasswdReminderAsync(string username, string sourceproduct, string sourcecatalog, string sender, string display, string subject, string body1, string body2, object userState) {
@@ -910,6 +973,17 @@ public class PrivateWS : System.Web.Services.Protocols.SoapHttpClientProtocol {
         }
     }
     
+    [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.3dcontentcentral.com/Content/UserSetContactBySupplier", RequestNamespace="http://www.3dcontentcentral.com/Content", ResponseNamespace="http://www.3dcontentcentral.com/Content", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+    public bool UserSetContactBySupplier(string username, bool set, bool value, string sourceproduct, string sourcecatalog) {
+        object[] results = this.Invoke("UserSetContactBySupplier", new object[] {
+                    username,
+                    set,
+                    value,
+                    sourceproduct,
+                    sourcecatalog});
+        return ((bool)(results[0]));
+    }
+    
     public System.IAsyncResult BeginUserSetContactBySupplier(string username, bool set, bool value, string sourceproduct, string sourcecatalog, System.AsyncCallback callback, object asyncState) {
         return this.BeginInvoke("UserSetContactBySupplier", new object[] {
                     username,
@@ -917,6 +991,11 @@ public class PrivateWS : System.Web.Services.Protocols.SoapHttpClientProtocol {
                     value,
                     sourceproduct,
                     sourcecatalog}, callback, asyncState);
+    }
+    
+    public bool EndUserSetContactBySupplier(System.IAsyncResult asyncResult) {
+        object[] results = this.EndInvoke(asyncResult);
+        return ((bool)(results[0]));
     }
     
     public void UserSetContactBySupplierAsync(string username, bool set, bool value, string sourceproduct, string sourcecatalog, object userState) {
