@@ -5,6 +5,7 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Xsl;
 using System.Diagnostics;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 
 #region XsltExtensionsContext class
@@ -285,6 +286,14 @@ internal partial class PackProps : IDisposable
                     liAccess = FileAccess.ReadWrite;
                 }
 
+                // System.IO.Packaging fails to read a zero-length file with InvalidDataException
+                // and opens it for writing as a new, empty package, so it is turned away here as
+                // the invalid package it is.
+                if (new FileInfo(moPath).Length == 0)
+                {
+                    throw new FileFormatException();
+                }
+
                 // Read-only opens let other readers share the file. Writable opens lock it against
                 // all other access.
                 moPackage = Package.Open(moPath, FileMode.Open, liAccess, liShare);
@@ -540,30 +549,55 @@ internal partial class PackProps : IDisposable
         }
     }
 
-    private int mhGetAllCustomOrAppProperties(bool bGetCustomProp, StringCollection roProperties)
+    /// <summary>
+    /// Loads the custom properties part, or with bCustomProp false the app (extended) properties
+    /// part. Returns null when the package has no such part.
+    /// </summary>
+    private XmlDocument mhLoadPropertiesPart(bool bCustomProp, out PackagePart roPropsPart, out XsltExtensionsContext roContext)
     {
-        PackagePart loPropsPart = mhGetRootPart(csCustomPropertiesRelType);
+        PackagePart loPropsPart = mhGetRootPart(bCustomProp == true ? csCustomPropertiesRelType : csAppPropertiesRelType);
+        roPropsPart = loPropsPart;
+        roContext   = null;
 
         if (loPropsPart == null)
         {
-            return S_FALSE;
+            return null;
         }
 
-        // The context and the document share one NameTable, so the d and vt prefixes registered
+        // The context and the document share one NameTable, so the d, vt and a prefixes registered
         // here resolve against the same atomized names the document uses.
         NameTable loNameTable = new NameTable();
         XsltExtensionsContext loContext = new XsltExtensionsContext(loNameTable);
         loContext.AddNamespace("d", csCustomPropertiesNamespace);
         loContext.AddNamespace("vt", csDocPropsVTypesNamespace);
+        loContext.AddNamespace("a", csAppPropertiesNamespace);
+        roContext = loContext;
 
         XmlDocument loDocument = new XmlDocument(loNameTable);
         // With no resolver, DTDs or external entities referenced by the part are not fetched.
         loDocument.XmlResolver = null;
-        loDocument.Load(loPropsPart.GetStream());
+        using (Stream loStream = loPropsPart.GetStream())
+        {
+            loDocument.Load(loStream);
+        }
 
-        // Names are appended to roProperties, which is not cleared first. A property element
-        // without a name attribute is skipped.
-        XmlNodeList loNodes = loDocument.SelectNodes("d:Properties/d:property", loContext);
+        return loDocument;
+    }
+
+    private int mhGetAllCustomOrAppProperties(bool bGetCustomProp, StringCollection roProperties)
+    {
+        PackagePart loPropsPart;
+        XsltExtensionsContext loContext;
+        XmlDocument loDocument = mhLoadPropertiesPart(bGetCustomProp, out loPropsPart, out loContext);
+
+        if (loDocument == null)
+        {
+            return S_FALSE;
+        }
+
+        // Names are appended to roProperties, which is not cleared first. A custom property
+        // element without a name attribute is skipped; app properties are named by their element.
+        XmlNodeList loNodes = loDocument.SelectNodes(bGetCustomProp == true ? "d:Properties/d:property" : "a:Properties/a:*", loContext);
 
         if (loNodes == null)
         {
@@ -578,9 +612,9 @@ internal partial class PackProps : IDisposable
             {
                 XmlAttribute loNameAttrib = loNode.Attributes["name"];
 
-                if (loNameAttrib != null)
+                if (loNameAttrib != null || bGetCustomProp == false)
                 {
-                    string lsName = loNameAttrib.Value;
+                    string lsName = bGetCustomProp == true ? loNameAttrib.Value : loNode.LocalName;
                     Debug.WriteLine(lsName);
                     roProperties.Add(lsName);
                 }
@@ -648,6 +682,9 @@ internal partial class PackProps : IDisposable
                 return E_FAIL;
             }
 
+            List<PackageRelationship> loMatches = new List<PackageRelationship>();
+            List<Uri> loNewTargets = new List<Uri>();
+
             foreach (PackageRelationship loRelationship in loMainPart.GetRelationshipsByType(csOleObjectRelType))
             {
                 if (loRelationship.TargetMode == TargetMode.External &&
@@ -665,19 +702,25 @@ internal partial class PackProps : IDisposable
 
                         if (string.Compare(loRelationship.Id, lsId, true) == 0)
                         {
-                            Uri loSourceUri = PackUriHelper.ResolvePartUri(loMainPart.Uri, loRelationship.SourceUri);
-                            PackagePart loSourcePart = moPackage.GetPart(loSourceUri);
                             // lsPath must be absolute. A relative path throws UriFormatException,
-                            // which surfaces as E_FAIL.
-                            Uri loNewTarget = new Uri(lsPath, UriKind.Absolute);
+                            // which surfaces as E_FAIL before any relationship is changed. The
+                            // target is written in its file: URI form.
+                            Uri loNewTarget = new Uri(new Uri(lsPath, UriKind.Absolute).AbsoluteUri);
 
-                            XmlDocument loDocument = new XmlDocument();
-                            loDocument.XmlResolver = null;
-                            loDocument.Load(loSourcePart.GetStream());
-                            loDocument.Attributes["Target"].Value = loNewTarget.ToString();
+                            loMatches.Add(loRelationship);
+                            loNewTargets.Add(loNewTarget);
                         }
                     }
                 }
+            }
+
+            // A relationship's target can't be set, so each match is created again with the same
+            // id, type and external mode, pointing at the new path. mhFlush saves it.
+            for (int liIndex = 0; liIndex < loMatches.Count; liIndex++)
+            {
+                loMainPart.DeleteRelationship(loMatches[liIndex].Id);
+                loMainPart.CreateRelationship(loNewTargets[liIndex], TargetMode.External,
+                    loMatches[liIndex].RelationshipType, loMatches[liIndex].Id);
             }
 
             return S_OK;
