@@ -508,6 +508,8 @@ namespace wpfPreviewFlowControl
             myCarousel.SetPreviewFlowControl(this);
             
             myCarousel.ItemSelected += new PreviewFlowCarousel.SelectedEventHandler(myCarousel_ItemSelected);
+            myCarousel.ItemMouseMoveEnter += new EventHandler(myCarousel_ItemMouseMoveEnter);
+            myCarousel.ItemMouseMoveLeave += new EventHandler(myCarousel_ItemMouseMoveLeave);
 
             PreviewMouseWheel += OnPreviewMouseWheel;
             MouseEnter += OnMouseEnter;
@@ -980,7 +982,17 @@ namespace wpfPreviewFlowControl
         /// <param name="height">type: int - height of image (in pixels)</param>
         public void SetPreview(int indexFile, String filePath, IntPtr hbmp, int width, int height)
         {
+            BitmapSource aThumbBitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hbmp, IntPtr.Zero, new Int32Rect(0, 0, width, height), iconToThumbnailSizeOptions);
 
+            // The item keeps it as its found and stored thumbnail, which the timer shows again
+            // whenever the item is within four of the current one.
+            CurrentItemThumbnailStates[indexFile] = ItemThumbnailState.thumbnailFoundAndStored;
+            CurrentBitmapSources[indexFile] = aThumbBitmapSource;
+
+            ((ImageBrush)BackgroundImageBrushes[indexFile % 16]).ImageSource = imageBackground;
+            ((ImageBrush)ImageBrushes[indexFile % 16]).ImageSource = aThumbBitmapSource;
+
+            previewDrawTimer.Start();
         }
 
         /// <summary>
