@@ -256,7 +256,8 @@ namespace ContentWS
 
         private bool UserEmailChange(XElement request)
         {
-            User loUser = moUsers.Values.FirstOrDefault(u => u.Email == Arg(request, "emailold"));
+            string lsOldEmail = Arg(request, "emailold");
+            User loUser = moUsers.Values.FirstOrDefault(u => u.Email == lsOldEmail);
             if (loUser == null)
             {
                 return false;
@@ -272,8 +273,9 @@ namespace ContentWS
 
         private bool LogCCUsage(XElement request)
         {
-            UsageLog.Add(Arg(request, "ccuser"));
-            Console.WriteLine("usage logged for " + Arg(request, "ccuser"));
+            string lsUser = Arg(request, "ccuser");
+            UsageLog.Add(lsUser);
+            Console.WriteLine("usage logged for " + lsUser);
             return true;
         }
 
@@ -305,7 +307,8 @@ namespace ContentWS
         private ISupplierCategory GetSupplierCategory(XElement request)
         {
             int liCatalogId = IntArg(request, "catalogId");
-            return Categories(liCatalogId).Where(c => (int)c.Attribute("id") == IntArg(request, "categoryId")).Select(c => new ISupplierCategory
+            int liCategoryId = IntArg(request, "categoryId");
+            return Categories(liCatalogId).Where(c => (int)c.Attribute("id") == liCategoryId).Select(c => new ISupplierCategory
             {
                 CategoryId = (int)c.Attribute("id"), CatalogId = liCatalogId, Name = (string)c.Attribute("name")
             }).FirstOrDefault();
