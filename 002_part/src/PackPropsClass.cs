@@ -268,6 +268,7 @@ internal partial class PackProps : IDisposable
                     }
 
                     ((IDisposable)moPackage).Dispose();
+                    moPackage = null;
                 }
 
                 mbZeroLength = false;
@@ -337,6 +338,7 @@ internal partial class PackProps : IDisposable
                 }
 
                 ((IDisposable)moPackage).Dispose();
+                moPackage = null;
             }
 
             mbOpen           = false;

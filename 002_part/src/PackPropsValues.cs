@@ -159,10 +159,14 @@ internal partial class PackProps
         }
 
         string lsFormat = bCustomProp == true ?
-            "d:Properties/d:property[epdm:string-compare-ext(string(@name), '{0}', true()) = 0]" :
-            "a:Properties/a:*[epdm:string-compare-ext(local-name(), '{0}', true()) = 0]";
+            "d:Properties/d:property[epdm:string-compare-ext(string(@name), {0}, true()) = 0]" :
+            "a:Properties/a:*[epdm:string-compare-ext(local-name(), {0}, true()) = 0]";
 
-        return poDocument.SelectSingleNode(string.Format(lsFormat, bsName), poContext);
+        // An XPath literal can't escape its quote, so a name that holds a single quote is put
+        // between double quotes.
+        string lsLiteral = bsName.Contains("'") == true ? "\"" + bsName + "\"" : "'" + bsName + "'";
+
+        return poDocument.SelectSingleNode(string.Format(lsFormat, lsLiteral), poContext);
     }
 
     /// <summary>
@@ -179,14 +183,15 @@ internal partial class PackProps
             case "bool":
                 return XmlConvert.ToBoolean(poValue.InnerText);
             case "filetime":
-                return XmlConvert.ToDateTime(poValue.InnerText, XmlDateTimeSerializationMode.Utc);
+                return XmlConvert.ToDateTime(poValue.InnerText, XmlDateTimeSerializationMode.Local);
             default:
                 return poValue.InnerText;
         }
     }
 
     /// <summary>
-    /// Returns the vt: kind for the value and gives its text. Dates are written as UTC.
+    /// Returns the vt: kind for the value and gives its text. Dates are written as UTC and read
+    /// back as local time, as core dates are.
     /// </summary>
     private static string mhGetVTypeName(object poData, out string rsText)
     {
@@ -210,7 +215,7 @@ internal partial class PackProps
 
         if (poData is DateTime)
         {
-            rsText = ((DateTime)poData).ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
+            rsText = ((DateTime)poData).ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
             return "filetime";
         }
 

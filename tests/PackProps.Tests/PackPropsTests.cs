@@ -88,9 +88,9 @@ public unsafe class PackPropsTests : IDisposable
         }
     }
 
-    private int Open(bool readOnly = false)
+    private int Open(bool readOnly = false, string path = null)
     {
-        fixed (char* lpPath = msPath)
+        fixed (char* lpPath = path ?? msPath)
         {
             return moProps.mhOpen(lpPath, readOnly);
         }
@@ -185,8 +185,13 @@ public unsafe class PackPropsTests : IDisposable
     [Fact]
     public void ZeroLengthFile()
     {
+        string lsFull = msPath + ".full.docx";
+        MakePackage();
+        File.Move(msPath, lsFull);
         File.WriteAllBytes(msPath, new byte[0]);
+        Assert.Equal(S_OK, Open(path: lsFull));
         Assert.Equal(S_OK, Open());
+        File.Delete(lsFull);
 
         object loValue;
         string[] laNames, laIds;
@@ -196,6 +201,7 @@ public unsafe class PackPropsTests : IDisposable
         Assert.Equal(S_OK, OlePaths(out laNames, out laIds));
         Assert.Empty(laNames);
         Assert.Equal(0, new FileInfo(msPath).Length);
+        Assert.Equal(S_OK, moProps.mhFlush());
     }
 
     [Fact]
@@ -233,7 +239,7 @@ public unsafe class PackPropsTests : IDisposable
         Assert.Equal(S_OK, Open(true));
         Assert.Equal("Sales", Get("Core", "Subject"));
         Assert.Equal("7", Get("Core", "Revision"));
-        Assert.Equal(ldCreated, ((DateTime)Get("Core", "Created")).ToUniversalTime());
+        Assert.Equal(ldCreated, Get("Core", "Created"));
     }
 
     [Fact]
@@ -246,7 +252,7 @@ public unsafe class PackPropsTests : IDisposable
         Assert.Equal(12, Get("CustomProperty", "Pages"));
         Assert.Equal(0.5, Get("CustomProperty", "Ratio"));
         Assert.Equal(true, Get("CustomProperty", "Approved"));
-        Assert.Equal(new DateTime(2026, 3, 1, 12, 0, 0), Get("CustomProperty", "Due"));
+        Assert.Equal(new DateTime(2026, 3, 1, 12, 0, 0), ((DateTime)Get("CustomProperty", "Due")).ToUniversalTime());
         object loValue;
         Assert.Equal(S_FALSE, Get("CustomProperty", "Missing", out loValue));
 
@@ -254,16 +260,18 @@ public unsafe class PackPropsTests : IDisposable
         Assert.Equal(S_OK, Set("CustomProperty", "Pages", 13));
         Assert.Equal(S_OK, Set("CustomProperty", "Approved", false));
         Assert.Equal(S_OK, Set("CustomProperty", "Reviewer", "Ada"));
+        Assert.Equal(S_OK, Set("CustomProperty", "Owner's Name", "Bob"));
         Assert.Equal(S_OK, moProps.mhFlush());
 
         Assert.Equal(S_OK, Open(true));
         Assert.Equal("Gemini", Get("CustomProperty", "Project"));
+        Assert.Equal("Bob", Get("CustomProperty", "owner's name"));
         Assert.Equal(13, Get("CustomProperty", "Pages"));
         Assert.Equal(false, Get("CustomProperty", "Approved"));
         Assert.Equal("Ada", Get("CustomProperty", "Reviewer"));
         string[] laNames;
         Assert.Equal(S_OK, List("CustomProperty", out laNames));
-        Assert.Equal(new[] { "Project", "Pages", "Ratio", "Approved", "Due", "Reviewer" }, laNames);
+        Assert.Equal(new[] { "Project", "Pages", "Ratio", "Approved", "Due", "Reviewer", "Owner's Name" }, laNames);
         Assert.Equal(S_OK, moProps.mhClose());
 
         using (Package loPackage = Package.Open(msPath, FileMode.Open, FileAccess.Read))
