@@ -8,8 +8,9 @@ using System.Windows.Shapes;
 namespace wpfPreviewFlowControl
 {
     /// <summary>
-    /// The carousel of PreviewFlowControl (myCarousel): shows the Brush of each item of
-    /// CarouselItemCollection as a rectangle, in a row, in the collection's order.
+    /// The carousel of PreviewFlowControl (myCarousel): shows the Brush of 11 items of
+    /// CarouselItemCollection as rectangles in a row, centred: the first item, the current one, in
+    /// the middle, the last 5 items to its left and the next 5 to its right.
     /// </summary>
     public class PreviewFlowCarousel : StackPanel
     {
@@ -32,6 +33,14 @@ namespace wpfPreviewFlowControl
 
         private const double itemSize = 100;
 
+        private const int itemsEachSide = 5;
+
+        /// <summary>
+        /// The number of the control's item that the first carousel item shows: 0 at Draw, one
+        /// more with each Previous and one less with each Next.
+        /// </summary>
+        private int currentItemNumber = 0;
+
         private List<CarouselItem> carouselItems = new List<CarouselItem>();
 
         private PreviewFlowControl previewFlowControl;
@@ -39,6 +48,7 @@ namespace wpfPreviewFlowControl
         public PreviewFlowCarousel()
         {
             Orientation = Orientation.Horizontal;
+            HorizontalAlignment = HorizontalAlignment.Center;
         }
 
         public List<CarouselItem> CarouselItemCollection
@@ -67,6 +77,8 @@ namespace wpfPreviewFlowControl
                 carouselItems.Insert(0, lastItem);
             }
 
+            currentItemNumber--;
+
             if (!bSkipDraw)
             {
                 ShowItems();
@@ -86,6 +98,8 @@ namespace wpfPreviewFlowControl
                 carouselItems.Add(firstItem);
             }
 
+            currentItemNumber++;
+
             if (!bSkipDraw)
             {
                 ShowItems();
@@ -93,7 +107,8 @@ namespace wpfPreviewFlowControl
         }
 
         /// <summary>
-        /// Shows the items with the one of that ID first.
+        /// Makes the item of that ID the first, current one, showing item 0 of the control, and
+        /// shows it in the middle.
         /// </summary>
         public void Draw(string id)
         {
@@ -106,6 +121,7 @@ namespace wpfPreviewFlowControl
                 carouselItems = turnedItems;
             }
 
+            currentItemNumber = 0;
             ShowItems();
         }
 
@@ -113,8 +129,14 @@ namespace wpfPreviewFlowControl
         {
             Children.Clear();
 
-            foreach (CarouselItem item in carouselItems)
+            if (carouselItems.Count == 0)
             {
+                return;
+            }
+
+            for (int offset = -itemsEachSide; offset <= itemsEachSide; offset++)
+            {
+                CarouselItem item = carouselItems[(offset + carouselItems.Count) % carouselItems.Count];
                 Rectangle itemRectangle = new Rectangle();
                 itemRectangle.Fill = item.Brush;
                 itemRectangle.Width = itemSize;
@@ -139,7 +161,11 @@ namespace wpfPreviewFlowControl
 
             if (previewFlowControl != null)
             {
-                previewFlowControl.ScrollToCarouselItem(carouselItems.IndexOf(item));
+                // ScrollToCarouselItem counts in places of a ring of 11, on which item n sits at
+                // place (5 - n) mod 11.
+                int position = carouselItems.IndexOf(item);
+                int itemNumber = currentItemNumber + (position <= itemsEachSide ? position : position - carouselItems.Count);
+                previewFlowControl.ScrollToCarouselItem(((itemsEachSide - itemNumber) % 11 + 11) % 11);
             }
         }
 
