@@ -989,8 +989,13 @@ namespace wpfPreviewFlowControl
             CurrentItemThumbnailStates[indexFile] = ItemThumbnailState.thumbnailFoundAndStored;
             CurrentBitmapSources[indexFile] = aThumbBitmapSource;
 
-            ((ImageBrush)BackgroundImageBrushes[indexFile % 16]).ImageSource = imageBackground;
-            ((ImageBrush)ImageBrushes[indexFile % 16]).ImageSource = aThumbBitmapSource;
+            // Its slot is painted only while the slots hold it, items current-7 to current+8;
+            // otherwise the slot shows another item.
+            if (indexFile >= indexCurrentItem - 7 && indexFile <= indexCurrentItem + 8)
+            {
+                ((ImageBrush)BackgroundImageBrushes[indexFile % 16]).ImageSource = imageBackground;
+                ((ImageBrush)ImageBrushes[indexFile % 16]).ImageSource = aThumbBitmapSource;
+            }
 
             previewDrawTimer.Start();
         }

@@ -8,10 +8,11 @@ using SolidWorks.Interop.swdocumentmgr;
 namespace wpfPreviewFlowControl
 {
     /// <summary>
-    /// Makes the thumbnails of the preview control: image files decoded at DesiredSize, the
+    /// Makes the thumbnails of the preview control: image files decoded at DesiredSize's width, the
     /// previews of part, assembly and drawing files through the Document Manager, and the default
-    /// image of each file extension. Anything else, folders included, has no thumbnail (null), so
-    /// the control falls back to its defaults.
+    /// image of each file extension for any other file, or a part, assembly or drawing without a
+    /// preview. Folders, and files whose extension has no default image, have no thumbnail (null),
+    /// so the control falls back to its defaults.
     /// </summary>
     public class wpfThumbnailCreator
     {
@@ -26,7 +27,7 @@ namespace wpfPreviewFlowControl
         public Dictionary<string, BitmapSource> defaultFileBitmapSources = new Dictionary<string, BitmapSource>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
-        /// The size, in pixels, that thumbnails are decoded at.
+        /// The size, in pixels, of thumbnails: they are decoded at its width, keeping their shape.
         /// </summary>
         public System.Drawing.Size DesiredSize { get; set; }
 
@@ -41,7 +42,7 @@ namespace wpfPreviewFlowControl
         }
 
         /// <summary>
-        /// The thumbnail of the file, or null when it has none.
+        /// The thumbnail of the file, else its extension's default image, or null.
         /// </summary>
         /// <param name="configuration">Configuration (or DisplayState) whose preview a part, assembly or drawing shows; its default one when null or empty.</param>
         public BitmapSource GetPreviewBitmapSource(string filePath, string configuration)
@@ -56,12 +57,19 @@ namespace wpfPreviewFlowControl
                 }
             }
 
+            BitmapSource previewBitmapSource = null;
+
             if (Array.IndexOf(documentManagerExtensions, extension) >= 0)
             {
-                return GetDocumentPreviewBitmapSource(filePath, configuration);
+                previewBitmapSource = GetDocumentPreviewBitmapSource(filePath, configuration);
             }
 
-            return null;
+            if (previewBitmapSource == null && !Directory.Exists(filePath))
+            {
+                previewBitmapSource = GetDefaultFileBitmapSource(filePath);
+            }
+
+            return previewBitmapSource;
         }
 
         private BitmapSource GetDocumentPreviewBitmapSource(string filePath, string configuration)
@@ -104,8 +112,8 @@ namespace wpfPreviewFlowControl
             bitmapImage.BeginInit();
             // decode now, so the stream can be closed
             bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
+            // with one side set, the other follows the image's aspect ratio
             bitmapImage.DecodePixelWidth = DesiredSize.Width;
-            bitmapImage.DecodePixelHeight = DesiredSize.Height;
             bitmapImage.StreamSource = imageStream;
             bitmapImage.EndInit();
             bitmapImage.Freeze();
