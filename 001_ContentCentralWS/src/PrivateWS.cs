@@ -55,7 +55,7 @@ public class PrivateWS : System.Web.Services.Protocols.SoapHttpClientProtocol {
     private System.Threading.SendOrPostCallback UserSetContactBySupplierOperationCompleted;
     
     public PrivateWS() {
-        this.Url = "http://service.example/ContentWS/PrivateWS.asmx";
+        this.Url = "https://service.example/ContentWS/PrivateWS.asmx";
     }
     
     public event GetCCSurveyCompaniesCompletedEventHandler GetCCSurveyCompaniesCompleted;

@@ -65,6 +65,8 @@ public class PrivateWSTests : IClassFixture<ServerFixture>
         Assert.False(string.IsNullOrEmpty(lsMaster));
         Assert.NotEqual(lsMaster, lsUser);
         Assert.NotEmpty(moService.GetLiveCatalog(lsUser, eLanguage.English, "", false));
+        // Passwords and sessions leave the default address encrypted.
+        Assert.StartsWith("https://", new PrivateWS().Url);
     }
 
     [Fact]
