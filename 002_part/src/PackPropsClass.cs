@@ -168,11 +168,12 @@ internal partial class PackProps : IDisposable
     }
 
     /// <summary>
-    /// Only an open package is closed, so Dispose after mhClose or mhFlush does nothing further.
+    /// Any package still held is closed, including one left by a signed open that failed
+    /// verification. Dispose after mhClose or mhFlush does nothing further.
     /// </summary>
     private void mhDestroy()
     {
-        if (moPackage != null && mbOpen == true)
+        if (moPackage != null)
         {
             mhClose();
         }
