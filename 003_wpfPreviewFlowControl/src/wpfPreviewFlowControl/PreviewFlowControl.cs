@@ -1543,11 +1543,13 @@ namespace wpfPreviewFlowControl
             {
                 if (filePathStr.Length > 0)
                 {
-                    // Missing items get the not-found image without a state change, so the item
-                    // stays unchecked.
+                    // Missing items get the not-found image, cached as found and stored as
+                    // AddFile and ShowFiles do, so the timer counts them as done.
                     if (bDoesItemExist == false)
                     {
                         aThumbBitmapSource = fileNotFoundImage;
+                        CurrentItemThumbnailStates[indexItemToShow] = ItemThumbnailState.thumbnailFoundAndStored;
+                        CurrentBitmapSources[indexItemToShow] = aThumbBitmapSource;
                     }
                     else
                     {
@@ -1569,10 +1571,12 @@ namespace wpfPreviewFlowControl
 
                                 FileInfo aFileInfo2 = new FileInfo(filePathStr);
                                 // Existence is checked again at load time. A file deleted since it
-                                // was listed shows as not found, and its state is left alone.
+                                // was listed shows as not found, cached like a missing item.
                                 if (aFileInfo2.Exists == false)
                                 {
                                     aThumbBitmapSource = fileNotFoundImage;
+                                    CurrentItemThumbnailStates[indexItemToShow] = ItemThumbnailState.thumbnailFoundAndStored;
+                                    CurrentBitmapSources[indexItemToShow] = aThumbBitmapSource;
                                 }
                                 else
                                 {
@@ -1849,10 +1853,10 @@ namespace wpfPreviewFlowControl
         {
             int indexDelta = indexCurrentItem;
 
-            // This forces a reload of the current item with the given configuration. Even a folder
-            // is reset to the file state. The list must not be empty, because the index into it
-            // would fail.
-            CurrentItemThumbnailStates[indexCurrentItem] = ItemThumbnailState.fileThumbnailNotCheckedYet;
+            // This forces a reload of the current item with the given configuration. A folder, tested
+            // on disk as the timer's eviction does, is reset to the folder state. The list must not
+            // be empty, because the index into it would fail.
+            CurrentItemThumbnailStates[indexCurrentItem] = new DirectoryInfo(CurrentItemFullPaths[indexCurrentItem]).Exists ? ItemThumbnailState.folderThumbnailNotCheckedYet : ItemThumbnailState.fileThumbnailNotCheckedYet;
 
             ((ImageBrush)ImageBrushes[(indexDelta % 16)]).ImageSource = GetPreviewBitmapSource(indexDelta, cfg);
 
@@ -1952,6 +1956,10 @@ namespace wpfPreviewFlowControl
             int newIndexItem = indexCurrentItem + stepsDelta;
             // pass it back out to internal function - which will do the scroll, turn off the timer, update the UI and send a notification back to all its listeners
             ScrollToInternal(newIndexItem, true);
+
+            // ScrollToInternal restarts the timer only when it scrolls, so a click it drops
+            // restarts it here.
+            previewDrawTimer.Start();
         }
 
         #endregion // Public Methods Section
