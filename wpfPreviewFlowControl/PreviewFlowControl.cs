@@ -14,8 +14,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 
-using wpfPreviewFlowControl;
-
 #endregion
 
 namespace wpfPreviewFlowControl
@@ -170,7 +168,7 @@ namespace wpfPreviewFlowControl
             ThumbnailCreator.DesiredSize = thumbSize;
 
             // Grab our transparent image
-            ImageBrush previewBrushTransparent;
+            ImageBrush previewBrush;
             string imageBrushResourceName;
 
             // FindResource throws when a key is missing. The first missing key skips every later
@@ -329,7 +327,7 @@ namespace wpfPreviewFlowControl
                 folderImageDefault = null;
             }
 
-            previewBrushTransparent = null;
+            previewBrush = null;
             ImageBrushes = new ArrayList(16);
 
             BackgroundImageBrushes = new ArrayList(16);
@@ -339,12 +337,12 @@ namespace wpfPreviewFlowControl
             for (int i = 0; i < 16; i++)
             {
                 imageBrushResourceName = "IBB" + i.ToString();
-                previewBrushTransparent = (ImageBrush)FindResource(imageBrushResourceName);
-                BackgroundImageBrushes.Add(previewBrushTransparent);
+                previewBrush = (ImageBrush)FindResource(imageBrushResourceName);
+                BackgroundImageBrushes.Add(previewBrush);
 
                 imageBrushResourceName = "IB" + i.ToString();
-                previewBrushTransparent = (ImageBrush)FindResource(imageBrushResourceName);
-                ImageBrushes.Add(previewBrushTransparent);
+                previewBrush = (ImageBrush)FindResource(imageBrushResourceName);
+                ImageBrushes.Add(previewBrush);
             }
         }
 
@@ -404,7 +402,7 @@ namespace wpfPreviewFlowControl
                                 ibs.ImageSource = imageBackground;
                             }
 
-                            ImageBrush ib = (ImageBrush)ImageBrushes[indexItemToUse%16]; ;
+                            ImageBrush ib = (ImageBrush)ImageBrushes[indexItemToUse%16];
                             ImageSource newImgSource = (ImageSource)CurrentBitmapSources[indexItemToUse];
                             if (ib.ImageSource != newImgSource)
                             {
@@ -422,15 +420,12 @@ namespace wpfPreviewFlowControl
                     previewDrawTimer.Stop();
 
                     // iterate through all items in the entire list
-                    int indexNextItem = 0;
                     DirectoryInfo aFolderInfo;
 
                     // Only found-and-stored thumbnails outside current±4 are dropped.
                     // Default-image states are kept and never reloaded.
-                    for (int j = 0; j < CurrentItemNames.Count; j++)
+                    for (int indexNextItem = 0; indexNextItem < CurrentItemNames.Count; indexNextItem++)
                     {
-                        indexNextItem = j;
-
                         // clear the thumbnails beyond those we are showing
                         if ((indexNextItem < (indexCurrentItem - 4)) || (indexNextItem > (indexCurrentItem + 4)))
                         {
@@ -519,14 +514,14 @@ namespace wpfPreviewFlowControl
             myScrollBar.LargeChange = 4;
 
             string aBrushKey;
-            VisualBrush vbihrBrush;
+            VisualBrush visualBrush;
             // This builds the 16 carousel items ID0..ID15 that Clear and FinishedAddingFiles draw
             // from. AddFile, ShowFolder and ShowFiles load thumbnails only once these exist.
             for (int i = 0; i < 16; i++)
             {
                 aBrushKey = "VB" + i.ToString();
-                vbihrBrush = (VisualBrush)FindResource(aBrushKey);
-                CarouselItem cItem = new CarouselItem("ID" + i.ToString(), vbihrBrush, "some object");
+                visualBrush = (VisualBrush)FindResource(aBrushKey);
+                CarouselItem cItem = new CarouselItem("ID" + i.ToString(), visualBrush, "some object");
                 myCarousel.CarouselItemCollection.Add(cItem);
             }
 
@@ -614,7 +609,7 @@ namespace wpfPreviewFlowControl
 
             if (IsMouseOver)
             {
-                bool bDidFocus = Focus();
+                Focus();
             }
         }
 
@@ -832,8 +827,6 @@ namespace wpfPreviewFlowControl
             // the lists.
             if (myCarousel.CarouselItemCollection.Count > 0)
             {
-                string filePathStr = filePath;
-
                 ItemThumbnailState ItemThumbnailStateAdded;
 
                 if (bFolderNotFiles)
@@ -858,7 +851,7 @@ namespace wpfPreviewFlowControl
 
                     try
                     {
-                        if (filePathStr.Length > 0)
+                        if (filePath.Length > 0)
                         {
                             if ((ItemThumbnailStateAdded == ItemThumbnailState.fileThumbnailNotCheckedYet) || (ItemThumbnailStateAdded == ItemThumbnailState.folderThumbnailNotCheckedYet))
                             {
@@ -872,13 +865,13 @@ namespace wpfPreviewFlowControl
                                     }
                                     else
                                     {
-                                        aThumbBitmapSource = ThumbnailCreator.GetDefaultFileBitmapSource(filePathStr);
+                                        aThumbBitmapSource = ThumbnailCreator.GetDefaultFileBitmapSource(filePath);
                                     }
                                 }
                                 else
                                 {
                                     // configuration (or DisplayState) refers to SOLIDWORKS files only
-                                    aThumbBitmapSource = ThumbnailCreator.GetPreviewBitmapSource(filePathStr, configuration);
+                                    aThumbBitmapSource = ThumbnailCreator.GetPreviewBitmapSource(filePath, configuration);
                                 }
                             }
                         }
@@ -908,7 +901,7 @@ namespace wpfPreviewFlowControl
                     else if (ItemThumbnailStateAdded == ItemThumbnailState.fileThumbnailNotCheckedYet)
                     {
                         // just use the image - should always be transparent for files - unless error
-                        if (filePathStr.Length == 0)
+                        if (filePath.Length == 0)
                         {
                             ibrBG.ImageSource = imageTransparent;
                             ibr.ImageSource = imageTransparent;
@@ -924,7 +917,7 @@ namespace wpfPreviewFlowControl
                     else if (ItemThumbnailStateAdded == ItemThumbnailState.folderThumbnailNotCheckedYet)
                     {
                         // don't show any thumbnail image - b/c there is no selection point (indexCurrentItem is still -1, so no display of thumbnail)
-                        if (filePathStr.Length == 0)
+                        if (filePath.Length == 0)
                         {
                             ibrBG.ImageSource = imageTransparent;
                             ibr.ImageSource = imageTransparent;
@@ -1220,7 +1213,7 @@ namespace wpfPreviewFlowControl
                 {
                     // ScrollBar thumb length is ViewportSize / (Maximum - Minimum + ViewportSize).
                     // With 30 items that is 11 / (29 + 11), just over a quarter of the track.
-                    myScrollBar.ViewportSize = (double)(myScrollBar.Maximum+1);
+                    myScrollBar.ViewportSize = myScrollBar.Maximum+1;
                 }
                 else
                 {
@@ -1276,7 +1269,6 @@ namespace wpfPreviewFlowControl
                 {
                     bool bDoesItemExist = true;
                     string filePathStr = "";
-                    FileInfo aFileInfo;
 
                     ItemThumbnailState ItemThumbnailStateCurrent;
                     ItemThumbnailStateCurrent = ItemThumbnailState.fileThumbnailNotCheckedYet;
@@ -1289,7 +1281,6 @@ namespace wpfPreviewFlowControl
                         if (i <= 8)
                         {
                             filePathStr = CurrentItemFullPaths[i];
-                            aFileInfo = new FileInfo(filePathStr);
                             bDoesItemExist = (bool)CurrentItemExists[i];
                             ItemThumbnailStateCurrent = (ItemThumbnailState)CurrentItemThumbnailStates[i];
                         }
@@ -1407,7 +1398,7 @@ namespace wpfPreviewFlowControl
                 // so at the end, the last one goes to the very end of the ScrollBar
                 if (myScrollBar.Maximum < 11)
                 {
-                    myScrollBar.ViewportSize = (double)(myScrollBar.Maximum+1);
+                    myScrollBar.ViewportSize = myScrollBar.Maximum+1;
                 }
                 else
                 {
@@ -1443,7 +1434,7 @@ namespace wpfPreviewFlowControl
                 // Only a found-and-stored thumbnail is reused. Items in a default-image state show
                 // the not-known-yet placeholder until the timer redraws them. Nothing is loaded
                 // here.
-                if ((ItemThumbnailState.thumbnailFoundAndStored == (ItemThumbnailState)CurrentItemThumbnailStates[indexNextImage]) && (null != (BitmapSource)CurrentBitmapSources[indexNextImage]))
+                if ((ItemThumbnailState.thumbnailFoundAndStored == (ItemThumbnailState)CurrentItemThumbnailStates[indexNextImage]) && (null != CurrentBitmapSources[indexNextImage]))
                 {
                     ibr.ImageSource = (BitmapSource)CurrentBitmapSources[indexNextImage];
                 }
@@ -1490,7 +1481,7 @@ namespace wpfPreviewFlowControl
             {
                 ibrBG.ImageSource = imageBackground;
 
-                if ((ItemThumbnailState.thumbnailFoundAndStored == (ItemThumbnailState)CurrentItemThumbnailStates[indexNextImage]) && (null != (BitmapSource)CurrentBitmapSources[indexNextImage]))
+                if ((ItemThumbnailState.thumbnailFoundAndStored == (ItemThumbnailState)CurrentItemThumbnailStates[indexNextImage]) && (null != CurrentBitmapSources[indexNextImage]))
                 {
                     ibr.ImageSource = (BitmapSource)CurrentBitmapSources[indexNextImage];
                 }
@@ -1569,10 +1560,10 @@ namespace wpfPreviewFlowControl
                                 break;
                             case ItemThumbnailState.fileThumbnailNotCheckedYet:
 
-                                FileInfo aFileInfo2 = new FileInfo(filePathStr);
+                                FileInfo aFileInfo = new FileInfo(filePathStr);
                                 // Existence is checked again at load time. A file deleted since it
                                 // was listed shows as not found, cached like a missing item.
-                                if (aFileInfo2.Exists == false)
+                                if (aFileInfo.Exists == false)
                                 {
                                     aThumbBitmapSource = fileNotFoundImage;
                                     CurrentItemThumbnailStates[indexItemToShow] = ItemThumbnailState.thumbnailFoundAndStored;
@@ -1697,8 +1688,8 @@ namespace wpfPreviewFlowControl
 
             // Only changes larger than 0.9 px are applied, so sub-pixel rounding of ActualWidth
             // does not set a new size.
-            bool bDoWidth = (Math.Abs(ActualWidth - dNewWidth) > 0.9) ? true : false;
-            bool bDoHeight = (Math.Abs(ActualHeight - dNewHeight) > 0.9) ? true : false;
+            bool bDoWidth = Math.Abs(ActualWidth - dNewWidth) > 0.9;
+            bool bDoHeight = Math.Abs(ActualHeight - dNewHeight) > 0.9;
 
             if (bDoHeight)
             {
@@ -1742,11 +1733,6 @@ namespace wpfPreviewFlowControl
                 return;
             }
 
-            int indexDelta;
-
-            // indexDelta holds the target index, not a difference.
-            indexDelta = newIndex;
-
             // safety behavior in case anyone is trying to call us when we can't handle it…
             if (newIndex < 0 || newIndex > CurrentItemNames.Count-1)
             {
@@ -1765,9 +1751,9 @@ namespace wpfPreviewFlowControl
             // indexCurrentItem-7 through indexCurrentItem+8. Moving forward repaints the slot for
             // current+8, and moving back repaints the slot for current-7. Both are 16 apart from
             // the item leaving the window, so they share its slot.
-            if (indexDelta > indexCurrentItem)
+            if (newIndex > indexCurrentItem)
             {
-                while (indexCurrentItem < indexDelta)
+                while (indexCurrentItem < newIndex)
                 {
                     // A higher index rotates the carousel with Previous and a lower one with Next.
                     // Clear relies on the same pairing when it rewinds with Next.
@@ -1776,14 +1762,14 @@ namespace wpfPreviewFlowControl
                     // Only the last ten steps backfill, when 0 to 9 steps remain after the
                     // increment. For a jump from 0 to 30 that means steps landing on 21..30, which
                     // fill items 29..38. Anything not backfilled is left for the draw timer.
-                    if ((indexDelta - indexCurrentItem) < 10)
+                    if ((newIndex - indexCurrentItem) < 10)
                     {
                         BackFillNextImageBeforePrevious();
                     }
 
                     // Only the split is fixed here: the last 17 steps, with 0 to 16 remaining,
                     // pass false, and every earlier step passes true. Clear uses the same split.
-                    if ((indexDelta - indexCurrentItem) < 17)
+                    if ((newIndex - indexCurrentItem) < 17)
                     {
                         myCarousel.Previous(false);
                     }
@@ -1793,18 +1779,18 @@ namespace wpfPreviewFlowControl
                     }
                 }
             }
-            else if (indexDelta < indexCurrentItem)
+            else if (newIndex < indexCurrentItem)
             {
-                while (indexCurrentItem > indexDelta)
+                while (indexCurrentItem > newIndex)
                 {
                     indexCurrentItem--;
 
-                    if ((indexCurrentItem - indexDelta) < 10)
+                    if ((indexCurrentItem - newIndex) < 10)
                     {
                         BackFillNextImageBeforeNext();
                     }
 
-                    if ((indexCurrentItem - indexDelta) < 17)
+                    if ((indexCurrentItem - newIndex) < 17)
                     {
                         myCarousel.Next(false);
                     }
@@ -1851,14 +1837,12 @@ namespace wpfPreviewFlowControl
         /// <param name="cfg">type: System.String - the configuration name to pass through to the preview window</param>
         public void ShowPreviewConfiguration(String cfg)
         {
-            int indexDelta = indexCurrentItem;
-
             // This forces a reload of the current item with the given configuration. A folder, tested
             // on disk as the timer's eviction does, is reset to the folder state. The list must not
             // be empty, because the index into it would fail.
             CurrentItemThumbnailStates[indexCurrentItem] = new DirectoryInfo(CurrentItemFullPaths[indexCurrentItem]).Exists ? ItemThumbnailState.folderThumbnailNotCheckedYet : ItemThumbnailState.fileThumbnailNotCheckedYet;
 
-            ((ImageBrush)ImageBrushes[(indexDelta % 16)]).ImageSource = GetPreviewBitmapSource(indexDelta, cfg);
+            ((ImageBrush)ImageBrushes[indexCurrentItem % 16]).ImageSource = GetPreviewBitmapSource(indexCurrentItem, cfg);
 
             // The configuration is not remembered. Once the item is evicted, the timer reloads it
             // with none.
